@@ -31,7 +31,7 @@ namespace BrareTix.Tests
         protected AddinTest()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(TemplatePostPath));
-            File.WriteAllText(TemplatePostPath, "mill3ax_old,a.tcl,a.def\n");
+            File.WriteAllText(TemplatePostPath, "other_post,a.tcl,a.def\n");
             Environment.SetEnvironmentVariable("UGII_ROOT_DIR", Win(Path.Combine(m_strTempDir, "NX", "UGII")) + "\\");
             m_part = new Part(Win(Path.Combine(m_strTempDir, "part1.prt")));
             Session.GetSession().Parts.Work = m_part;
