@@ -124,8 +124,6 @@ namespace NXOpen.BlockStyler
             }
             m_block.Label = value;
         }
-
-        public void Dispose() { }
     }
 
     public class Group : UIBlock

@@ -9,7 +9,7 @@ using NXOpen.CAM;
 
 namespace NXOpen
 {
-    public enum Tag : uint { Null = 0 }
+    public enum Tag : uint { }
 
     public class NXException : Exception
     {
@@ -165,7 +165,7 @@ namespace NXOpen
 
     public class NXMessageBox
     {
-        public enum DialogType { Error, Information, Question, Warning }
+        public enum DialogType { Error, Information }
 
         /// <summary>Stands for NX's message window: one line "title: text" on standard output.</summary>
         public int Show(string title, DialogType type, string text)
@@ -208,5 +208,5 @@ namespace NXOpen.Utilities
 
 namespace NXOpen.UIStyler
 {
-    public enum DialogResponse { Ok = 1, Apply, Back, Cancel }
+    public enum DialogResponse { Ok = 1, Apply, Cancel }
 }
