@@ -12,6 +12,7 @@ namespace BrareTix.Tests
     public class NcOutputTests : AddinTest
     {
         private readonly string m_strPostDir;
+        private readonly CAMObject[] m_nodes;
 
         public NcOutputTests()
         {
@@ -19,9 +20,13 @@ namespace BrareTix.Tests
             NCGroup program = m_part.CAMSetup.GetRoot(CAMSetup.View.ProgramOrder);
             NCGroup groupA = program.Add(new NCGroup("PROGRAM_A"));
             groupA.Add(new Operation("OP_A1"));
-            groupA.Add(new NCGroup("PROGRAM_A_SUB")).Add(new Operation("OP_A2"));
-            program.Add(new NCGroup("PROGRAM_B")).Add(new Operation("OP_B1"));
-            m_part.CAMSetup.GetRoot(CAMSetup.View.MachineTool).Add(new Tool("T1", Tool.Types.Mill, Tool.Subtypes.Mill5));
+            NCGroup groupB = program.Add(new NCGroup("PROGRAM_B"));
+            groupB.Add(new Operation("OP_B1"));
+            m_nodes = new CAMObject[]
+            {
+                groupA, groupB, groupA.Add(new NCGroup("PROGRAM_A_SUB")).Add(new Operation("OP_A2")),
+                m_part.CAMSetup.GetRoot(CAMSetup.View.MachineTool).Add(new Tool("T1", Tool.Types.Mill, Tool.Subtypes.Mill5)),
+            };
             m_strPostDir = Path.Combine(m_strTempDir, "post");
             Directory.CreateDirectory(m_strPostDir);
             File.WriteAllText(Path.Combine(m_strPostDir, "mill3ax.pui"), "");
@@ -29,7 +34,7 @@ namespace BrareTix.Tests
 
         private void OkWithNc(string strPathChoice, params string[] selectedNodes)
         {
-            UFSession.GetUFSession().UiOnt.SelectedNodes = selectedNodes.Select(FindTag).ToArray();
+            UFSession.GetUFSession().UiOnt.SelectedNodes = selectedNodes.Select(strName => m_nodes.First(node => node.Name == strName).Tag).ToArray();
             ShowDialog(dialog =>
             {
                 SetToggle(dialog, "toggleWorkpiece", false);
@@ -40,12 +45,6 @@ namespace BrareTix.Tests
                 return DialogResponse.Ok;
             });
         }
-
-        private Tag FindTag(string strName) => new[] { CAMSetup.View.ProgramOrder, CAMSetup.View.MachineTool }
-            .SelectMany(view => Walk(m_part.CAMSetup.GetRoot(view))).First(o => o.Name == strName).Tag;
-
-        private static CAMObject[] Walk(CAMObject obj) =>
-            new[] { obj }.Concat(obj is NCGroup group ? group.GetMembers().SelectMany(Walk) : new CAMObject[0]).ToArray();
 
         private string NcFile => Path.Combine(ExportFolder, "part1.NC");
 
