@@ -1072,6 +1072,7 @@ namespace BrareTix
                 }
 
                 AsmTool theasmTool = new AsmTool();
+                theasmTool.asmtHolderParam.stepParamlist = new List<ToolHolderStepParam>();
                 theasmTool.AsmtToolParam.NXType = ToolType;
                 theasmTool.AsmtToolParam.NXSubTypes = ToolSubTypes;
                 theasmTool.AsmtToolParam.TlName = theCamObj.Name;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NXOpen;
+using NXOpen.BlockStyler;
 using NXOpen.CAM;
 using NXOpen.UIStyler;
 using Xunit;
@@ -129,6 +130,34 @@ namespace BrareTix.Tests
             AssertValues(tools[5], "Number=6 Type=6 SideAng=118.0000 Height=3.0043 FixLength=80.0000 LengthCompensation=16 RadiusCompensation=16");
             AssertValues(tools[6], "Type=33 Teeth=16 Pitch=1.2500 Height=1.2500 ShankBtmDiam=6.0000");
             AssertValues(tools[7], "Number=8 Type=1 ShankBtmDiam=20.0000 FixLength=90.0000 HolderLevels=1");
+            Assert.Empty(NXMessages);
+        }
+
+        [Fact]
+        public void ToolWithoutReadValuesIsListedWithoutHolderAndTheNcFileFollows()
+        {
+            AddTool("T1_FLAT", Tool.Types.Mill, Tool.Subtypes.Mill5);
+            AddTool("T2_REAM", Tool.Types.Drill, Tool.Subtypes.DrillReam, 0);
+            AddOrientGroup("MCS_MILL");
+            m_part.CAMSetup.GetRoot(CAMSetup.View.ProgramOrder).Add(new Operation("OP_1"));
+            string strPost = Path.Combine(m_strTempDir, "mill3ax.pui");
+            File.WriteAllText(strPost, "");
+
+            ShowDialog(dialog =>
+            {
+                SetToggle(dialog, "toggleWorkpiece", false);
+                SetToggle(dialog, "toggleToolList", true);
+                FileSelection post = Block<FileSelection>(dialog, "nativePostFileBrowser");
+                post.Path = Win(strPost);
+                dialog.Changed(post);
+                return DialogResponse.Ok;
+            });
+
+            List<Dictionary<string, string>> tools = ReadToolGroupFile(Path.Combine(ExportFolder, "ToolListofpart1.toolgroup"));
+            Assert.Equal(new[] { "T1_FLAT", "T2_REAM" }, tools.Select(t => t["Name"]));
+            AssertValues(tools[0], "HolderLevels=1");
+            AssertValues(tools[1], "HolderLevels=0");
+            Assert.Equal(new[] { "Post: mill3ax", "Units: Metric", "Operation: OP_1" }, File.ReadAllLines(Path.Combine(ExportFolder, "part1.NC")));
             Assert.Empty(NXMessages);
         }
 
