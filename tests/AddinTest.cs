@@ -127,5 +127,12 @@ namespace BrareTix.Tests
             collector.SetSelectedObjects(objects);
             dialog.Changed(collector);
         }
+
+        protected static void ChoosePost(BlockDialog dialog, string strPostPath)
+        {
+            var post = Block<FileSelection>(dialog, "nativePostFileBrowser");
+            post.Path = Win(strPostPath);
+            dialog.Changed(post);
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using NXOpen;
-using NXOpen.BlockStyler;
 using NXOpen.CAM;
 using NXOpen.UF;
 using NXOpen.UIStyler;
@@ -39,9 +38,7 @@ namespace BrareTix.Tests
             {
                 SetToggle(dialog, "toggleWorkpiece", false);
                 Choose(dialog, "ePathGroup", strPathChoice);
-                FileSelection post = Block<FileSelection>(dialog, "nativePostFileBrowser");
-                post.Path = Win(Path.Combine(m_strPostDir, "mill3ax.pui"));
-                dialog.Changed(post);
+                ChoosePost(dialog, Path.Combine(m_strPostDir, "mill3ax.pui"));
                 return DialogResponse.Ok;
             });
         }

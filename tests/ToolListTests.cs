@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NXOpen;
-using NXOpen.BlockStyler;
 using NXOpen.CAM;
 using NXOpen.UIStyler;
 using Xunit;
@@ -147,9 +146,7 @@ namespace BrareTix.Tests
             {
                 SetToggle(dialog, "toggleWorkpiece", false);
                 SetToggle(dialog, "toggleToolList", true);
-                FileSelection post = Block<FileSelection>(dialog, "nativePostFileBrowser");
-                post.Path = Win(strPost);
-                dialog.Changed(post);
+                ChoosePost(dialog, strPost);
                 return DialogResponse.Ok;
             });
 
