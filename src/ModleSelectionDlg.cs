@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace BrareTix
 {
     /// <summary>
-    /// Block UI Styler dialog for choosing which bodies to export. After Show returns, callers read
+    /// Block UI Styler dialog for choosing which bodies to export. After Show returns Ok, callers read
     /// m_bExportAllParts and m_tagObj.
     /// </summary>
     public class ModleSelectionDlg
@@ -102,7 +102,8 @@ namespace BrareTix
 
             try
             {
-                theDialog.Show();
+                // The caller tells OK from cancel by this response; a failure returns 0.
+                return theDialog.Show();
             }
             catch (Exception ex)
             {

@@ -336,8 +336,8 @@ namespace BrareTix
                 // only month, day, hour, minute and second.
                 string strData = System.DateTime.Now.ToString("MM月dd日hh时mm分ss秒");
 
-                // The trailing backslash matters: every output name is later appended directly to
-                // this path without a separator.
+                // The default folder ends in a backslash. A folder chosen later may not; the
+                // outputs put the backslash back before their file names.
                 strExportPath = strExportPath + strData + "\\";
                 if (!System.IO.Directory.Exists(strExportPath))
                 {
@@ -433,7 +433,7 @@ namespace BrareTix
                     else if (enumWorkpieceSelect.ValueAsString == "清除对象")
                     {
                         m_tagWorkpieceModle = bodySelectWorkpiece.GetSelectedObjects();
-                        m_tagWorkpieceModle = new TaggedObject[1];
+                        m_tagWorkpieceModle = new TaggedObject[0];
                         bodySelectWorkpiece.SetSelectedObjects(m_tagWorkpieceModle);
                         enumWorkpieceSelect.ValueAsString = "Selected object";
                         m_bExportAllasWps = false;
@@ -494,7 +494,7 @@ namespace BrareTix
                     else if (enumBlackSelect.ValueAsString == "清除对象")
                     {
                         m_tagBlackModle = bodySelectBlack.GetSelectedObjects();
-                        m_tagBlackModle = new TaggedObject[1];
+                        m_tagBlackModle = new TaggedObject[0];
                         bodySelectBlack.SetSelectedObjects(m_tagBlackModle);
                         enumBlackSelect.ValueAsString = "Selected object";
                         m_bExportAllasBlk = false;
@@ -553,7 +553,7 @@ namespace BrareTix
                     else if (enumFixtureSelect.ValueAsString == "清除对象")
                     {
                         m_tagFixtureModle = bodySelectFixture.GetSelectedObjects();
-                        m_tagFixtureModle = new TaggedObject[1];
+                        m_tagFixtureModle = new TaggedObject[0];
                         bodySelectFixture.SetSelectedObjects(m_tagFixtureModle);
                         enumFixtureSelect.ValueAsString = "Selected object";
                         m_bExportAllasFxr = false;                        
@@ -670,9 +670,9 @@ namespace BrareTix
 
         public void ExportIGSModle()
         {
-            // The path ends in a backslash, as set in dialogShown_cb, so the file names below are
-            // appended directly. The numbered suffixes 1 to 3 give each model its own file name.
-            string path = nativeFolderBrowserSave.Path;
+            // A chosen folder may come without its trailing backslash, so one is put back before
+            // the file names below. The numbered suffixes 1 to 3 give each model its own file name.
+            string path = nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\";
             if (toggleWorkpiece.Value == true)
             {
                 string strWorkPath = path + "工件模型-1.igs";
@@ -722,13 +722,12 @@ namespace BrareTix
             theIgesCreator1.SettingsFile = strTemp;
             NXOpen.Part workPart = theSession.Parts.Work;
             // In export-all mode the whole work part is given as the input file and no bodies are
-            // added.
+            // added; otherwise only the selected bodies are exported.
             if (bExportAll)
             {
                 theIgesCreator1.ExportSelectionBlock.SelectionScope = ObjectSelector.Scope.EntireAssembly;
                 String strWorkPath = workPart.FullPath;
                 theIgesCreator1.InputFile = strWorkPath;
-                theIgesCreator1.ExportSelectionBlock.SelectionScope = ObjectSelector.Scope.SelectedObjects;
 
             }
             else
@@ -737,7 +736,7 @@ namespace BrareTix
                 // InvalidCastException here.
                 if (theTagObjs != null)
                 {
-                    theIgesCreator1.ExportSelectionBlock.SelectionScope = ObjectSelector.Scope.EntireAssembly;
+                    theIgesCreator1.ExportSelectionBlock.SelectionScope = ObjectSelector.Scope.SelectedObjects;
                     
                     int count = theTagObjs.Count();
                     Body[] objects1 = new Body[count];
@@ -818,6 +817,11 @@ namespace BrareTix
                 System.Runtime.InteropServices.Marshal.StructureToPtr(JDextshank, ExtShankPtr, false);
 
                 CJDToolListDll.AddNewMillTool(ToolPtr, ProcParamPtr, HolderPtr);
+                // The native library copies the structures, so the blocks are freed after the call.
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(ToolPtr);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(ProcParamPtr);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(HolderPtr);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(ExtShankPtr);
 
             }
             Session theSession = Session.GetSession();
@@ -828,7 +832,7 @@ namespace BrareTix
             m = strFullPath.LastIndexOf('.');
             string strFilename = strFullPath.Substring(n + 1, m - n - 1);
             string strPath = "";
-            strPath = nativeFolderBrowserSave.Path;
+            strPath = nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\";
             // The file name is "ToolListof" plus the part's base name: "part1" becomes
             // "ToolListofpart1.toolgroup" in the export folder.
             strPath = strPath + "ToolListof" + strFilename + ".toolgroup";
@@ -1094,21 +1098,25 @@ namespace BrareTix
                         {
                             MillToolBuilder millToolBuilder1 = workpart.CAMSetup.CAMGroupCollection.CreateMillToolBuilder(theCamObj);
                             GetMillToolParam(millToolBuilder1, ref theasmTool);
+                            millToolBuilder1.Destroy();
                         }
                         break;
                     case Tool.Subtypes.DrillBore:
                         {
                             DrillBoreToolBuilder boringToolBuilder1 = workpart.CAMSetup.CAMGroupCollection.CreateDrillBoreToolBuilder(theCamObj);
                             GetBoreToolParam(boringToolBuilder1, ref theasmTool);
+                            boringToolBuilder1.Destroy();
                         }
                         break;
                     case Tool.Subtypes.DrillCore:
                         DrillCoreToolBuilder coreToolBuilder1 = workpart.CAMSetup.CAMGroupCollection.CreateDrillCoreToolBuilder(theCamObj);
+                        coreToolBuilder1.Destroy();
                         break;
                     case Tool.Subtypes.DrillTap:
                         {
                             DrillTapToolBuilder tapeToolBuilder1 = workpart.CAMSetup.CAMGroupCollection.CreateDrillTapToolBuilder(theCamObj);
                             GetTapeToolParam(tapeToolBuilder1, ref theasmTool);
+                            tapeToolBuilder1.Destroy();
                             break;
                         }
                     case Tool.Subtypes.DrillSpotDrill:
@@ -1117,6 +1125,7 @@ namespace BrareTix
                         {
                             DrillStdToolBuilder drillToolBuilder1 = workpart.CAMSetup.CAMGroupCollection.CreateDrillStdToolBuilder(theCamObj);
                             GetDrillStdToolParam(drillToolBuilder1, ref theasmTool);
+                            drillToolBuilder1.Destroy();
                             break;
                         }
                     case Tool.Subtypes.DrillSpotFace:
@@ -1353,7 +1362,6 @@ namespace BrareTix
 
             NXOpen.CAM.InheritableDoubleBuilder pInterableDoubleBuilder = boringToolBuilder.TlDiameterBuilder;
             asmTool.AsmtToolParam.TlDiameter = pInterableDoubleBuilder.Value;
-            asmTool.AsmtToolParam.TlTipAngle = pInterableDoubleBuilder.Value;
 
 
             pInterableDoubleBuilder = boringToolBuilder.TlHeightBuilder;
@@ -1484,8 +1492,8 @@ namespace BrareTix
 
         private static List<CAMObject> GetToolObjFromTree(NCGroup ncGroup, List<CAMObject> listPath)
         {
-            // Only direct members of the machine-tool root are checked. Tools placed under another
-            // group below the root are not collected.
+            // Tools placed under another group below the root, such as a pocket or a carrier, are
+            // collected from that group, in tree order.
             CAMObject[] pathList = ncGroup.GetMembers();
 
             foreach (CAMObject path in pathList)
@@ -1495,6 +1503,10 @@ namespace BrareTix
                 if (path.GetType().FullName == "NXOpen.CAM.Tool")
                 {
                     listPath.Add(path);
+                }
+                else if (path is NCGroup)
+                {
+                    GetToolObjFromTree((NCGroup)path, listPath);
                 }
             }
             return listPath;
@@ -1522,7 +1534,7 @@ namespace BrareTix
                 String strWorkName = strWorkpath.Substring(n + 1, m - n - 1);
                 // The NC file goes into the export folder under the part's base name, for example
                 // "part1.NC".
-                String strPathOfNC = nativeFolderBrowserSave.Path + strWorkName + ".NC";
+                String strPathOfNC = nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\" + strWorkName + ".NC";
 
                 NXOpen.CAM.CAMObject[] objectCollector = new NXOpen.CAM.CAMObject[1];
                 NXOpen.CAM.NCGroup wholeGroup = null;
@@ -1601,7 +1613,7 @@ namespace BrareTix
         #region 添加post配置
         /// <summary>
         /// Registers the chosen post in template_post.dat under its base name, unless a line
-        /// already mentions that name.
+        /// already registers that name.
         /// </summary>
         public void ConfigPostFile(string strPathOfPui)
         {
@@ -1628,10 +1640,9 @@ namespace BrareTix
             Boolean bFlag = false;
             while ((line = file.ReadLine()) != null)
             {
-                // This is a plain substring test anywhere in the line. Any existing line that
-                // contains the post name counts as registered, even when the name is only part of
-                // a longer entry or path. In that case nothing is appended.
-                if (line.IndexOf(strfilename) >= 0)
+                // A line registers the post when its first field, the name, equals the post name.
+                // A name that is only part of a longer entry or path does not count.
+                if (line.Split(',')[0].Trim() == strfilename)
                 {
                     bFlag = true;
                     break;
@@ -1675,6 +1686,7 @@ namespace BrareTix
                     MillOrientGeomBuilder mcs2;
                     mcs2 = workpart.CAMSetup.CAMGroupCollection.CreateMillOrientGeomBuilder(theGeom);
                     CoordinateSystem CSYS = mcs2.Mcs;
+                    mcs2.Destroy();
                     String strName = theGeom.Name;
                     // Keys are group names. Dictionary.Add throws on a duplicate name, and that
                     // includes names already added by an earlier call, because the collection is

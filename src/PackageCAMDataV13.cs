@@ -238,9 +238,13 @@ namespace BrareTix
                     // 工件选择对话框
                     string strTitle = "工件";
                     // ModleSelectionDlg.Show runs before its results are read, so m_tagObj and
-                    // m_bExportAllParts reflect what was chosen in it.
+                    // m_bExportAllParts reflect what was chosen in it. Only OK replaces the
+                    // earlier pick.
                     ModleSelectionDlg dlg = new ModleSelectionDlg(strTitle);
-                    dlg.Show();
+                    if (dlg.Show() != NXOpen.UIStyler.DialogResponse.Ok)
+                    {
+                        return 0;
+                    }
                     m_tagWorkpieceModle = dlg.m_tagObj;
                     m_bExportAllasWps = dlg.m_bExportAllParts;
 
@@ -273,7 +277,10 @@ namespace BrareTix
                     // 夹具选择对话框
                     string strTitle = "夹具";
                     ModleSelectionDlg dlg = new ModleSelectionDlg(strTitle);
-                    dlg.Show();
+                    if (dlg.Show() != NXOpen.UIStyler.DialogResponse.Ok)
+                    {
+                        return 0;
+                    }
                     m_tagFixtureModle = dlg.m_tagObj;
                     m_bExportAllasFxr = dlg.m_bExportAllParts;
 
@@ -304,7 +311,10 @@ namespace BrareTix
                     // 毛坯选择对话框
                     string strTitle = "毛坯";
                     ModleSelectionDlg dlg = new ModleSelectionDlg(strTitle);
-                    dlg.Show();
+                    if (dlg.Show() != NXOpen.UIStyler.DialogResponse.Ok)
+                    {
+                        return 0;
+                    }
                     m_tagBlackModle = dlg.m_tagObj;
                     m_bExportAllasBlk = dlg.m_bExportAllParts;
 
@@ -406,13 +416,12 @@ namespace BrareTix
         /// </summary>
         public void ExportIGSModle()
         {
-            string sPath = this.nativeFolderBrowserSave.Path;
+            string sPath = this.nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\";
             //导出工件
             if (this.toggleWorkpiece.Value)
             {
-                // The folder path and file name are joined with no separator. The chosen folder
-                // path must end in a backslash, or the file lands in the parent folder with the
-                // folder name as a prefix.
+                // The folder path gets its trailing backslash back if it came without one, and
+                // the file name is joined to it.
                 string workpath = sPath + "工件模型-1.igs";
                 ExportIGSModle(workpath, this.m_tagWorkpieceModle, this.m_bExportAllasWps);
             }
@@ -551,6 +560,11 @@ namespace BrareTix
                 // The tool, process parameters and holder are passed as unmanaged pointers in this
                 // order.
                 CJDToolListDll.AddNewMillTool(ptrToolex, ptrToolProParEx, ptrHolder);
+                // The native library copies the structures, so the blocks are freed after the call.
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(ptrToolex);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(ptrToolProParEx);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(ptrHolder);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(ptrShank);
             }
 
 
@@ -565,8 +579,8 @@ namespace BrareTix
             // 文件名称
             string strFileName = sPathofPart.Substring(positionOfPrevStr + 1, positionOfExtStr - (positionOfPrevStr + 1));
             string sFilePath = "";
-            sFilePath = this.nativeFolderBrowserSave.Path;
-            // For example, folder "D:\out\" and part "part1" give
+            sFilePath = this.nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\";
+            // For example, folder "D:\out" or "D:\out\" and part "part1" give
             // "D:\out\ToolListofpart1.toolgroup".
             sFilePath += "ToolListof" + strFileName + ".toolgroup";
             CJDToolListDll.SaveToolGroupFile(sFilePath);
@@ -826,6 +840,7 @@ namespace BrareTix
                     nXMessageBox1.Show("Error", NXMessageBox.DialogType.Information, "不支持的刀具类型！");
                 }
                 AsmTool theAsmTool = new AsmTool();
+                theAsmTool.asmtHolderParam.stepParamlist = new List<ToolHolderStepParam>();
                 theAsmTool.AsmtToolParam.NXType = types;
                 theAsmTool.AsmtToolParam.NXSubTypes = subTypes;
                 theAsmTool.AsmtToolParam.TlName = toolObj.Name;
@@ -842,23 +857,28 @@ namespace BrareTix
                     case Tool.Subtypes.SubtypesMillSpherical:
                         MillToolBuilder nxMillTool = workPart.CAMSetup.CAMGroupCollection.CreateMillToolBuilder(toolObj);
                         GetMillToolParam(nxMillTool, ref theAsmTool);
+                        nxMillTool.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillBore:         //镗刀
                         DrillBoreToolBuilder nxBoreTool = workPart.CAMSetup.CAMGroupCollection.CreateDrillBoreToolBuilder(toolObj);
                         GetBoreToolParam(nxBoreTool, ref theAsmTool);
+                        nxBoreTool.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillCore:        //麻花钻
                         DrillCoreToolBuilder nxDrillCoreTool = workPart.CAMSetup.CAMGroupCollection.CreateDrillCoreToolBuilder(toolObj);
+                        nxDrillCoreTool.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillTap:          //丝锥
                         DrillTapToolBuilder nxTapTool = workPart.CAMSetup.CAMGroupCollection.CreateDrillTapToolBuilder(toolObj);
                         GetTapeToolParam(nxTapTool, ref theAsmTool);
+                        nxTapTool.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillStandard:     //钻头
                     case Tool.Subtypes.SubtypesDrillCountersink:  //锪钻
                     case Tool.Subtypes.SubtypesDrillSpotDrill:    //中心钻
                         DrillStdToolBuilder nxDrillStdTool = workPart.CAMSetup.CAMGroupCollection.CreateDrillStdToolBuilder(toolObj);
                         GetDrillStdToolParam(nxDrillStdTool, ref theAsmTool);
+                        nxDrillStdTool.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillCenterBell:
                     case Tool.Subtypes.SubtypesDrillSpotFace:
@@ -1057,7 +1077,6 @@ namespace BrareTix
 
             InheritableDoubleBuilder doubleB = (InheritableDoubleBuilder)boringToolBuilder.TlDiameterBuilder; //直径
             asmTool.AsmtToolParam.TlDiameter = doubleB.Value;
-            asmTool.AsmtToolParam.TlTipAngle = doubleB.Value;
 
             doubleB = (InheritableDoubleBuilder)boringToolBuilder.TlHeightBuilder;   //长度
             asmTool.AsmtToolParam.TlLength = doubleB.Value;
@@ -1179,8 +1198,8 @@ namespace BrareTix
 
         private static List<CAMObject> GetToolObjFromTree(NCGroup ncGroup, List<CAMObject> listPath)
         {
-            // Only direct members of the root are scanned, so tools inside child groups are not
-            // collected.
+            // Tools inside child groups, such as pockets or carriers, are collected from them in
+            // tree order.
             CAMObject[] proGroupArry = ncGroup.GetMembers();
             foreach (CAMObject proObj in proGroupArry)
             {
@@ -1188,6 +1207,8 @@ namespace BrareTix
                 // NXOpen.CAM.Tool are kept.
                 if (proObj.GetType().FullName == "NXOpen.CAM.Tool")
                     listPath.Add(proObj);
+                else if (proObj is NCGroup)
+                    GetToolObjFromTree((NCGroup)proObj, listPath);
             }
 
             return listPath;
@@ -1213,9 +1234,9 @@ namespace BrareTix
                 // 文件名称
                 string strFileName = sPathofPart.Substring(positionOfPrevStr + 1, positionOfExtStr - (positionOfPrevStr + 1));
 
-                // The NC file is named after the part in the chosen folder. For example, "D:\out\"
-                // and "part1" give "D:\out\part1.NC".
-                string sOutputPathDefault = nativeFolderBrowserSave.Path + strFileName + ".NC";
+                // The NC file is named after the part in the chosen folder. For example, "D:\out"
+                // or "D:\out\" and "part1" give "D:\out\part1.NC".
+                string sOutputPathDefault = nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\" + strFileName + ".NC";
 
                 // PostprocessWithSetting gets exactly one object: the program-order root, or the
                 // single selected group or operation.
@@ -1327,9 +1348,9 @@ namespace BrareTix
             bool bFinded = false;
             while ((inputString = sr.ReadLine()) != null)
             {
-                // This is a substring match on any line. A name already contained in another
-                // entry, such as "m3" inside "m3x", counts as present and is not appended.
-                if (inputString.IndexOf(strNewPostFileName) >= 0)
+                // A line registers the post when its first field, the name, equals the post name,
+                // so "m3" inside "m3x" does not count as present.
+                if (inputString.Split(',')[0].Trim() == strNewPostFileName)
                 {
                     bFinded = true;
                     break;

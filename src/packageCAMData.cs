@@ -150,9 +150,12 @@ namespace BrareTix
                 {
                     string strPrompt = "工件";
                     ModleSelectionDlg dlg = new ModleSelectionDlg(strPrompt);
-                    dlg.Show();
-                    // The picked set and the "export all" flag replace any earlier pick for this
-                    // role; they are read later only when OK is pressed.
+                    // Only OK in the selection dialog replaces the earlier pick and "export all"
+                    // flag for this role; they are read later only when OK is pressed.
+                    if (dlg.Show() != NXOpen.UIStyler.DialogResponse.Ok)
+                    {
+                        return 0;
+                    }
                     m_tagWorkpieceModle = dlg.m_tagObj;
                     m_bExportAllasWps = dlg.m_bExportAllParts;
                 }
@@ -164,7 +167,10 @@ namespace BrareTix
                 {
                     string strPrompt = "夹具";
                     ModleSelectionDlg dlg = new ModleSelectionDlg(strPrompt);
-                    dlg.Show();
+                    if (dlg.Show() != NXOpen.UIStyler.DialogResponse.Ok)
+                    {
+                        return 0;
+                    }
                     m_tagFixtureModle = dlg.m_tagObj;
                     m_bExportAllasFxr = dlg.m_bExportAllParts;
                 }
@@ -176,7 +182,10 @@ namespace BrareTix
                 {
                     string strPrompt = "毛坯";
                     ModleSelectionDlg dlg = new ModleSelectionDlg(strPrompt);
-                    dlg.Show();
+                    if (dlg.Show() != NXOpen.UIStyler.DialogResponse.Ok)
+                    {
+                        return 0;
+                    }
                     m_tagBlackModle = dlg.m_tagObj;
                     m_bExportAllasBlk = dlg.m_bExportAllParts;
                 }
@@ -255,12 +264,12 @@ namespace BrareTix
         //------------------------功能逻辑函数----------------
         public void ExportIGSModle()
         {
-            string strTargetDir = nativeFolderBrowserSave.Path;
+            string strTargetDir = nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\";
             #region 导出IGS模型
             if (toggleWorkpiece.Value)
             {
-                // The folder path is used as is, so it must end in a backslash; the suffixes -1,
-                // -2 and -3 keep the workpiece, stock and fixture files apart.
+                // The folder path gets its trailing backslash back if it came without one; the
+                // suffixes -1, -2 and -3 keep the workpiece, stock and fixture files apart.
                 string savePath = string.Format("{0}工件模型-1.igs", strTargetDir);
                 ExportIGSModle(savePath, m_tagWorkpieceModle,m_bExportAllasWps);
             }
@@ -308,15 +317,14 @@ namespace BrareTix
             Part workingPart = theSession.Parts.Work;
             if (bExportAll)
             {
-                // With "export all" the whole part file is used as input. The scope is set to
-                // EntirePart only while InputFile is assigned, then set back to SelectedObjects.
+                // With "export all" the whole part file is used as input, with the scope EntirePart;
+                // a pick is exported with the scope SelectedObjects.
                 exporter1.ExportSelectionBlock.SelectionScope = ObjectSelector.Scope.EntirePart;
                 exporter1.InputFile = workingPart.FullPath;
-                exporter1.ExportSelectionBlock.SelectionScope = ObjectSelector.Scope.SelectedObjects;
             }
             else if (theTagObjs != null)
             {
-                exporter1.ExportSelectionBlock.SelectionScope = ObjectSelector.Scope.EntirePart;
+                exporter1.ExportSelectionBlock.SelectionScope = ObjectSelector.Scope.SelectedObjects;
                 int count = theTagObjs.Count();
                 Body[] allBodiesList = new Body[count];
                 for (int i = 0; i < count; i++)
@@ -393,6 +401,11 @@ namespace BrareTix
                 System.Runtime.InteropServices.Marshal.StructureToPtr(JDextshank, pJDExtensionToolType, false);
 
                 CJDToolListDll.AddNewMillTool(pJDNCToolType, pJDToolLengthType, pJDNCHolderType);
+                // The native library copies the structures, so the blocks are freed after the call.
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pJDNCToolType);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pJDToolLengthType);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pJDNCHolderType);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pJDExtensionToolType);
             }
 
             //3.进行刀具库文件的生成
@@ -403,9 +416,9 @@ namespace BrareTix
             int endChar = strPhyPath.LastIndexOf('.');
             string strFileName = strPhyPath.Substring(startChar + 1, endChar - startChar - 1);
             string strOutFilaname = "";
-            strOutFilaname = nativeFolderBrowserSave.Path;
+            strOutFilaname = nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\";
             // The tool library is named "ToolListof" plus the part's base name plus ".toolgroup"
-            // and is written into the chosen folder, which must end in a backslash.
+            // and is written into the chosen folder, with or without its trailing backslash.
             strOutFilaname = strOutFilaname + "ToolListof" + strFileName + ".toolgroup";
             CJDToolListDll.SaveToolGroupFile(strOutFilaname);
         }
@@ -657,7 +670,7 @@ namespace BrareTix
                 Tool.Subtypes subTypeRes = Tool.Subtypes.SubtypesMill5;
                 camTool.GetTypeAndSubtype(ref typeRes, ref subTypeRes);
                 // An unsupported type only triggers a message; the tool is still added to the list
-                // without parameters.
+                // without parameters and with an empty holder list.
                 if (typeRes != Tool.Types.TypesMill && typeRes != Tool.Types.TypesDrill)
                 {
                     UI theUi = UI.GetUI();
@@ -665,6 +678,7 @@ namespace BrareTix
                     nxMsgBox.Show("Error", NXMessageBox.DialogType.Information, "不支持的刀具类型！");
                 }
                 AsmTool asmTool = new AsmTool();
+                asmTool.asmtHolderParam.stepParamlist = new List<ToolHolderStepParam>();
                 asmTool.AsmtToolParam.NXType = typeRes;
                 asmTool.AsmtToolParam.NXSubTypes = subTypeRes;
                 asmTool.AsmtToolParam.TlName = ((NXObject)obj).Name;
@@ -680,25 +694,30 @@ namespace BrareTix
                     case Tool.Subtypes.SubtypesMillSpherical:
                         MillToolBuilder millToolBuilder = workPart.CAMSetup.CAMGroupCollection.CreateMillToolBuilder(obj);
                         GetMillToolParam(millToolBuilder, ref asmTool);
+                        millToolBuilder.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillBore:
                         DrillBoreToolBuilder boreToolBuilder = workPart.CAMSetup.CAMGroupCollection.CreateDrillBoreToolBuilder(obj);
                         GetBoreToolParam(boreToolBuilder, ref asmTool);
+                        boreToolBuilder.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillCore:
                         // The core-drill builder is created but not read, so core drills are added
                         // with only their name, type and subtype.
                         DrillCoreToolBuilder tapeCoreToolBuilder = workPart.CAMSetup.CAMGroupCollection.CreateDrillCoreToolBuilder(obj);
+                        tapeCoreToolBuilder.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillTap:
                         DrillTapToolBuilder tapToolBuilder = workPart.CAMSetup.CAMGroupCollection.CreateDrillTapToolBuilder(obj);
                         GetTapeToolParam(tapToolBuilder, ref asmTool);
+                        tapToolBuilder.Destroy();
                         break;
                     case Tool.Subtypes.SubtypesDrillCountersink: //锪窝钻/平底钻
                     case Tool.Subtypes.SubtypesDrillSpotDrill:   //中心钻
                     case Tool.Subtypes.SubtypesDrillStandard:
                         DrillStdToolBuilder drillToolBuilder = workPart.CAMSetup.CAMGroupCollection.CreateDrillStdToolBuilder(obj);
                         GetDrillStdToolParam(drillToolBuilder, ref asmTool);
+                        drillToolBuilder.Destroy();
                         break;
                 }
                 asmToolParamList.Add(asmTool);
@@ -882,9 +901,6 @@ namespace BrareTix
 
             InheritableDoubleBuilder doubleBuilder = boringToolBuilder.TlDiameterBuilder;
             asmTool.AsmtToolParam.TlDiameter = doubleBuilder.Value;
-            // The tip angle is filled from the diameter builder, so it holds the diameter value
-            // and not an angle.
-            asmTool.AsmtToolParam.TlTipAngle = doubleBuilder.Value;
             doubleBuilder = boringToolBuilder.TlHeightBuilder;
             asmTool.AsmtToolParam.TlLength = doubleBuilder.Value;
 
@@ -1000,11 +1016,15 @@ namespace BrareTix
             foreach (CAMObject obj in arrCamObj)
             {
                 // Matches on the exact runtime type name, so subclasses of Tool are not collected.
-                // Only direct members of the machine-tool root are scanned, so tools nested under
-                // sub-groups are missed.
+                // Tools nested under sub-groups, such as pockets or carriers, are collected from
+                // them in tree order.
                 if (obj.GetType().FullName == "NXOpen.CAM.Tool")
                 {
                     listPath.Add(obj);
+                }
+                else if (obj is NCGroup)
+                {
+                    GetToolObjFromTree((NCGroup)obj, listPath);
                 }
             }
             return listPath;
@@ -1025,9 +1045,8 @@ namespace BrareTix
                 int endChar = strPhyPath.LastIndexOf('.');
                 string strFileName = strPhyPath.Substring(startChar + 1, endChar - startChar - 1);
 
-                // The folder path is concatenated with no separator added, so it must already end
-                // in a backslash; otherwise the file name is glued onto the folder name.
-                string strNcFilePath = nativeFolderBrowserSave.Path + strFileName + ".NC";
+                // The folder path gets its trailing backslash back if it came without one.
+                string strNcFilePath = nativeFolderBrowserSave.Path.TrimEnd('\\') + "\\" + strFileName + ".NC";
                 CAMObject[] objArray = new CAMObject[1];
                 NCGroup ncGroups = null;
                 // The enumeration is compared by its display text, so renaming this option in the
@@ -1124,11 +1143,9 @@ namespace BrareTix
             bool bExist = false;
             while ((strLine = sr.ReadLine()) != null)
             {
-                // The match is a plain substring test on any line, so a post name contained in a
-                // longer entry (for example "mill" inside "mill_5axis") counts as already
-                // registered and nothing is appended.
-                int indx = strLine.IndexOf(strVersionName);
-                if (indx >= 0)
+                // A line registers the post when its first field, the name, equals the post name,
+                // so "mill" inside "mill_5axis" does not count as registered.
+                if (strLine.Split(',')[0].Trim() == strVersionName)
                 {
                     bExist = true;
                     break;

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using NXOpen;
 using NXOpen.BlockStyler;
+using NXOpen.CAM;
 using NXOpen.UIStyler;
 using Xunit;
 
@@ -63,6 +64,33 @@ namespace BrareTix.Tests
                 File.ReadAllLines(Path.Combine(ExportFolder, "毛坯模型-2.igs")));
             Assert.False(File.Exists(Path.Combine(ExportFolder, "夹具模型-3.igs")));
             Assert.Equal(new[] { "Warning: 模型导出时存在拾取集为空" }, NXMessages);
+        }
+
+        [Fact]
+        public void OkWritesIntoAChosenFolderGivenWithoutTrailingBackslash()
+        {
+            AddBodies("BODY_1");
+            AddOrientGroup("MCS_MILL");
+            m_part.CAMSetup.GetRoot(CAMSetup.View.ProgramOrder).Add(new Operation("OP_1"));
+            string strPost = Path.Combine(m_strTempDir, "mill3ax.pui");
+            File.WriteAllText(strPost, "");
+            string strChosen = Path.Combine(m_strTempDir, "chosen");
+            Directory.CreateDirectory(strChosen);
+
+            ShowDialog(dialog =>
+            {
+                SetToggle(dialog, "toggleToolList", true);
+                ChoosePost(dialog, strPost);
+                var folder = Block<FolderSelection>(dialog, "nativeFolderBrowserSave");
+                folder.Path = Win(strChosen);
+                dialog.Changed(folder);
+                Choose(dialog, "enumWorkpieceSelect", "全部对象");
+                return DialogResponse.Ok;
+            });
+
+            Assert.All(new[] { "工件模型-1.igs", "ToolListofpart1.toolgroup", "part1.NC" },
+                strFile => Assert.True(File.Exists(Path.Combine(strChosen, strFile)), strFile));
+            Assert.Empty(NXMessages);
         }
 
         [Fact]

@@ -12,9 +12,9 @@ namespace BrareTix.Tests
     public class ToolListTests : AddinTest
     {
         /// <summary>A tool under the machine-tool view, set up through the builder the add-in reads it with.</summary>
-        private MillingToolBuilder AddTool(string strName, Tool.Types type, Tool.Subtypes subtype, int nHolderSections = 1)
+        private MillingToolBuilder AddTool(string strName, Tool.Types type, Tool.Subtypes subtype, int nHolderSections = 1, NCGroup parent = null)
         {
-            Tool tool = m_part.CAMSetup.GetRoot(CAMSetup.View.MachineTool).Add(new Tool(strName, type, subtype));
+            Tool tool = (parent ?? m_part.CAMSetup.GetRoot(CAMSetup.View.MachineTool)).Add(new Tool(strName, type, subtype));
             CAMGroupCollection groups = m_part.CAMSetup.CAMGroupCollection;
             MillingToolBuilder builder = subtype == Tool.Subtypes.DrillTap ? groups.CreateDrillTapToolBuilder(tool)
                 : subtype == Tool.Subtypes.DrillBore ? groups.CreateDrillBoreToolBuilder(tool)
@@ -95,13 +95,15 @@ namespace BrareTix.Tests
             drill.TlDiameterBuilder.Value = 10;
             drill.TlPointAngBuilder.Value = 118;
             drill.TlHeightBuilder.Value = 80;
-            MillingToolBuilder tap = AddTool("T7_TAP", Tool.Types.Drill, Tool.Subtypes.DrillTap);
+            // A pocket under the machine-tool view holds the last two tools.
+            NCGroup pocket = m_part.CAMSetup.GetRoot(CAMSetup.View.MachineTool).Add(new NCGroup("POCKET_1"));
+            MillingToolBuilder tap = AddTool("T7_TAP", Tool.Types.Drill, Tool.Subtypes.DrillTap, 1, pocket);
             tap.TlDiameterBuilder.Value = 8;
             tap.TlPitchBuilder.Value = 1.25;
             tap.TlFluteLnBuilder.Value = 20;
             tap.TlShankDiaBuilder.Value = 6;
             tap.TlHeightBuilder.Value = 70;
-            MillingToolBuilder bore = AddTool("T8_BORE", Tool.Types.Drill, Tool.Subtypes.DrillBore);
+            MillingToolBuilder bore = AddTool("T8_BORE", Tool.Types.Drill, Tool.Subtypes.DrillBore, 1, pocket);
             bore.TlNumberBuilder.Value = 8;
             bore.TlDiameterBuilder.Value = 20;
             bore.TlHeightBuilder.Value = 90;

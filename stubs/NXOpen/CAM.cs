@@ -57,6 +57,8 @@ namespace NXOpen.CAM
             get => m_group.m_mcs;
             set => m_group.m_mcs = value;
         }
+
+        public void Destroy() { }
     }
 
     public class CAMSetup
@@ -283,6 +285,8 @@ namespace NXOpen.CAM
         public InheritableDoubleBuilder TaperedShankDiameterBuilder => Double();
         public InheritableDoubleBuilder TaperedShankLengthBuilder => Double();
         public InheritableDoubleBuilder TaperedShankTaperLengthBuilder => Double();
+
+        public void Destroy() { }
     }
 
     public class MillToolBuilder : MillingToolBuilder { internal MillToolBuilder(Tool tool) : base(tool) { } }

@@ -119,7 +119,8 @@ namespace NXOpen
 
     /// <summary>
     /// Keeps its settings as set. Commit writes OutputFile as a short text naming the settings file,
-    /// the reference CSYS and each body exported, in place of an IGES translation.
+    /// the reference CSYS and each body exported (after the selection scope), in place of an IGES
+    /// translation.
     /// </summary>
     public class IgesCreator
     {
@@ -148,12 +149,10 @@ namespace NXOpen
 
         public NXObject Commit()
         {
-            List<NXObject> bodies = ExportSelectionBlock.SelectionComp.m_objects;
-            Part workPart = Session.GetSession().Parts.Work;
-            if (bodies.Count == 0 && workPart != null && InputFile == workPart.FullPath)
-            {
-                bodies = workPart.Bodies.Cast<NXObject>().ToList();
-            }
+            // Selected objects: those added to SelectionComp; any other scope: the whole work part.
+            List<NXObject> bodies = ExportSelectionBlock.SelectionScope == ObjectSelector.Scope.SelectedObjects
+                ? ExportSelectionBlock.SelectionComp.m_objects
+                : Session.GetSession().Parts.Work.Bodies.Cast<NXObject>().ToList();
             var lines = new List<string> { "IGES", "Settings: " + SettingsFile, "Csys: " + Csys?.Name };
             lines.AddRange(bodies.Select(body => "Body: " + body?.Name));
             File.WriteAllLines(OutputFile, lines);
